@@ -31,17 +31,20 @@ namespace ConvertExcelToTxt.Tests
             Directory.CreateDirectory(Path.Combine(folder, "sub"));
             string[] files = { Path.Combine(folder, "a.xlsx"), Path.Combine(folder, "sub", "b.xlsx") };
             foreach (string file in files)
-                WriteZip(file, "[Content_Types].xml", "<Types/>", "xl/worksheets/sheet.xml", "<c>a\u0001b\u001fc\u007fd</c>");
+                WriteZip(file, "[Content_Types].xml", "<Types/>", "xl/worksheets/sheet1.xml", "<c>a\u0001b\u001fc\u007fd</c>", "xl/worksheets/sheet2.xml", "<c>a\u0002b c\td</c>");
 
             RepairExcel.Repair(folder);
 
             foreach (string file in files)
                 using (ZipArchive zip = ZipFile.OpenRead(file))
                 {
-                    Assert.Equal(new[] { "[Content_Types].xml", "xl/worksheets/sheet.xml" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal));
-                    XmlDocument sheet = new XmlDocument();
-                    sheet.Load(zip.GetEntry("xl/worksheets/sheet.xml").Open());
-                    Assert.Equal("a b c d", sheet.DocumentElement.InnerText);
+                    Assert.Equal(new[] { "[Content_Types].xml", "xl/worksheets/sheet1.xml", "xl/worksheets/sheet2.xml" }, zip.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal));
+                    foreach (string name in new[] { "xl/worksheets/sheet1.xml", "xl/worksheets/sheet2.xml" })
+                    {
+                        XmlDocument sheet = new XmlDocument();
+                        sheet.Load(zip.GetEntry(name).Open());
+                        Assert.Equal("a b c d", sheet.DocumentElement.InnerText);
+                    }
                 }
         }
 

@@ -16,15 +16,16 @@ namespace ConvertExcelToTxt
                 Console.WriteLine("Reapir ... " + excel);
                 string tempFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"temp", Guid.NewGuid().ToString());
                 ZipHelper.UnZipToFolder(excel, tempFolder);
-                string sheetXmlPath = Path.Combine(tempFolder, "xl", "worksheets", "sheet.xml");
+                foreach (string sheetXmlPath in Directory.GetFiles(Path.Combine(tempFolder, "xl", "worksheets"), "*.xml"))
+                {
+                    string alltext = File.ReadAllText(sheetXmlPath, Encoding.UTF8);
+                    List<char> allchar = alltext.ToList();
+                    List<char> errorCharList = allchar.FindAll(c => c <= 0x1f && c > 0x00 || c == 0x7f).Distinct().ToList();
+                    errorCharList.ForEach(s => { alltext = alltext.Replace(s, ' '); }
+                    );
 
-                string alltext = File.ReadAllText(sheetXmlPath, Encoding.UTF8);
-                List<char> allchar = alltext.ToList();
-                List<char> errorCharList = allchar.FindAll(c => c <= 0x1f && c > 0x00 || c == 0x7f).Distinct().ToList();
-                errorCharList.ForEach(s => { alltext = alltext.Replace(s, ' '); }
-                );
-
-                File.WriteAllText(sheetXmlPath, alltext, Encoding.UTF8);
+                    File.WriteAllText(sheetXmlPath, alltext, Encoding.UTF8);
+                }
                 ZipHelper.ZipFolder(tempFolder, excel, false);
 
             }
