@@ -19,8 +19,7 @@ namespace ConvertExcelToTxt
                 foreach (string sheetXmlPath in Directory.GetFiles(Path.Combine(tempFolder, "xl", "worksheets"), "*.xml"))
                 {
                     string alltext = File.ReadAllText(sheetXmlPath, Encoding.UTF8);
-                    List<char> allchar = alltext.ToList();
-                    List<char> errorCharList = allchar.FindAll(c => c <= 0x1f && c > 0x00 || c == 0x7f).Distinct().ToList();
+                    List<char> errorCharList = alltext.ToList().FindAll(c => c <= 0x1f && c > 0x00 || c == 0x7f).Distinct().ToList();
                     errorCharList.ForEach(s => { alltext = alltext.Replace(s, ' '); }
                     );
 
